@@ -1,0 +1,11 @@
+namespace CommonUtils.OsSystem.AutoResetEventWrapper
+{
+    /// <summary>
+    /// Methods are virtual in the implementation so tests can substitute signaling behavior.
+    /// </summary>
+    public interface IAutoResetEventWrapper
+    {
+        void WaitOne();
+        void Set();
+    }
+}

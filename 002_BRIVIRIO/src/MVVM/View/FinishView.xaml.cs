@@ -1,0 +1,31 @@
+using CommonUtils.Testing;
+using BRIVIRIO.MVVM.ViewModel;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Navigation;
+
+namespace BRIVIRIO.MVVM.View
+{
+    [ExcludeFromCodeCoverage]
+    public partial class FinishView : AccessibleView
+    {
+        /// <summary>
+        /// Casts to the concrete FinishViewModel, so another IFinishViewModel implementation yields
+        /// null here.
+        /// </summary>
+        protected IFinishViewModel FinishViewModel => DataContext as FinishViewModel;
+
+        public FinishView(IFinishViewModel finishViewModel)
+        {
+            DataContext = finishViewModel;
+            InitializeComponent();
+        }
+
+        private void LogFolderLink_RequestNavigate(object sender, RequestNavigateEventArgs e)
+        {
+            // Passes the hyperlink's NavigateUri as text to the view model.
+            FinishViewModel.OpenLogFolder(e.Uri.ToString());
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using CommonUtils.Testing;
+using BRIVIRIO.MVVM.ViewModel;
+using System.Windows.Automation.Peers;
+using System.Windows.Controls;
+
+namespace BRIVIRIO.MVVM.View
+{
+    [ExcludeFromCodeCoverage]
+    public partial class HelpView : AccessibleView
+    {
+        /// <summary>
+        /// Exposes the help screen's view model despite the property name.
+        /// </summary>
+        protected IHelpViewModel FinishViewModel => DataContext as IHelpViewModel;
+
+        public HelpView(IHelpViewModel helpViewModel)
+        {
+            DataContext = helpViewModel;
+            InitializeComponent();
+        }
+    }
+}
