@@ -31,7 +31,7 @@ namespace BRIVIRIO.PreInstallUtility
     public class PreInstallUtility: IPreInstallUtility
     {
         // Registry x86 uninstall string
-        internal const string REG_UNINSTALL_X86 = @"WOW6432Node\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+        internal const string REG_UNINSTALL_X86 = @"SOFTWARE\WOW6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
 
         // Registry x64 uninstall string
         internal const string REG_UNINSTALL_X64 = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";

@@ -20,5 +20,22 @@ namespace BRIVIRIO.PreInstallUtility.CmdParser.Data
         public DisplayInAppsOptions DisplayInAppsOption { get; set; }
         public string LogPath { get; set; }
         public bool ShowHelp { get; set; }
+
+        /// <summary>
+        /// Returns a string that represents the current object, for the log of parsed arguments.
+        /// </summary>
+        public override string ToString()
+        {
+            return "PreInstallUtilityCommandData: " + "\n"
+                + "BundleDir = " + BundleDir + ", \n"
+                + "BundleCacheDir = " + BundleCacheDir + ", \n"
+                + string.Format("{0} = {1}, \n", "BundleProcessorArchitecture", BundleProcessorArchitecture)
+                + "BundleProviderKey = " + BundleProviderKey + ", \n"
+                + "ExtensionInfFiles = " + (ExtensionInfFiles == null ? "" : string.Join(", ", ExtensionInfFiles)) + ", \n"
+                + "ExtraFiles = " + (ExtraFiles == null ? "" : string.Join(", ", ExtraFiles)) + ", \n"
+                + string.Format("{0} = {1}, \n", "DisplayInAppsOption", DisplayInAppsOption)
+                + "LogPath = " + LogPath + ", \n"
+                + string.Format("{0} = {1}", "ShowHelp", ShowHelp);
+        }
     }
 }
