@@ -1,4 +1,4 @@
-namespace CommonUtils.OsSystem.AutoResetEventWrapper
+namespace CommonUtils.OsSystem.ResetEventWrapper
 {
     /// <summary>
     /// Methods are virtual in the implementation so tests can substitute signaling behavior.

@@ -1,6 +1,6 @@
 using System.Threading;
 
-namespace CommonUtils.OsSystem.AutoResetEventWrapper
+namespace CommonUtils.OsSystem.ResetEventWrapper
 {
     /// <summary>
     /// Set while no thread waits leaves the event signaled, so the next WaitOne returns at once;

@@ -1,0 +1,6 @@
+namespace BRIVIRIO.Common.CustomBAConfig.Data
+{
+    public class BDExePackage : BDPackage
+    {
+    }
+}
