@@ -86,6 +86,11 @@ internal class Program
             }
         }
 
+        if (m_pnpInstallerCommandData.IgnoreReboot && returnCode == PnPInstallerReturnCodes.SuccessRestartRequired)
+        {
+            returnCode = PnPInstallerReturnCodes.Success;
+        }
+
         Logger.Instance.Log(LogLevel.Info, $"Finished running {nameof(PnPInstaller)}");
         return returnCode;
     }

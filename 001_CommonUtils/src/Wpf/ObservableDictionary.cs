@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Data;
@@ -7,14 +8,16 @@ using System.Windows.Data;
 namespace CommonUtils.Wpf
 {
     /// <summary>
-    /// A dictionary that enumerates in insertion order and raises PropertyChanged when entries are
-    /// added or cleared. It also passes on the changes of values that notify, named
+    /// A dictionary that enumerates in insertion order and raises PropertyChanged and a Reset
+    /// CollectionChanged when entries are added or cleared, so bound lists refresh. It also passes on the changes of values that notify, named
     /// "&lt;value type name&gt;.&lt;property&gt;", as long as they are in the dictionary.
     /// </summary>
-    public class ObservableDictionary<TKey, TValue> : PropogatedPropertyBase, IEnumerable<KeyValuePair<TKey, TValue>>
+    public class ObservableDictionary<TKey, TValue> : PropogatedPropertyBase, IEnumerable<KeyValuePair<TKey, TValue>>, INotifyCollectionChanged
     {
         private readonly Dictionary<TKey, TValue> m_dictionary = new Dictionary<TKey, TValue>();
         private readonly List<TKey> m_keys = new List<TKey>();
+
+        public event NotifyCollectionChangedEventHandler CollectionChanged;
 
         public int Count => m_dictionary.Count;
 
@@ -64,6 +67,7 @@ namespace CommonUtils.Wpf
         {
             OnPropertyChanged(nameof(Count));
             OnPropertyChanged(Binding.IndexerName);
+            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
         }
     }
 }

@@ -6,6 +6,7 @@ using CommonUtils.OsDebugLog;
 using CommonUtils.OsFiles.XmlDocumentWrapper;
 using BRIVIRIO.Core.BootstrapperApplication.Data;
 using WixToolset.BootstrapperApplicationApi;
+using LogLevel = CommonUtils.OsDebugLog.LogLevel;
 
 namespace BRIVIRIO.Core.BootstrapperApplication
 {

@@ -836,11 +836,13 @@ public class CoreBA : WixToolset.BootstrapperApplicationApi.BootstrapperApplicat
             throw new TaskSchedulerException("bundleDefinitionTask failed");
         }
 
-        var installDataContext = new InstallDataContext();
-        installDataContext.Bundle = bundle;
-        installDataContext.BundleDefinition = bundleDefinition;
-        installDataContext.BundleSettings = bundleSettings;
-        installDataContext.LocalizationProvider = localizationProvider;
+        var installDataContext = new InstallDataContext
+        {
+            Bundle = bundle,
+            BundleDefinition = bundleDefinition,
+            BundleSettings = bundleSettings,
+            LocalizationProvider = localizationProvider
+        };
 
         Logger.Instance.Log(LogLevel.Debug, "Finished initializing install data configuration files");
 

@@ -1,7 +1,6 @@
 using System.Linq;
 
 using CommonUtils;
-using CommonUtils.ExceptionHandler;
 using CommonUtils.OsDebugLog;
 
 using BRIVIRIO.Core.Context;
@@ -9,6 +8,7 @@ using BRIVIRIO.Core.Context;
 using BRIVIRIO.MVVM.Model;
 
 using WixToolset.BootstrapperApplicationApi;
+using LogLevel = CommonUtils.OsDebugLog.LogLevel;
 
 
 namespace BRIVIRIO.Core.BootstrapperApplication

@@ -8,6 +8,7 @@ using System.IO;
 using System.Reflection;
 using System.Security.Principal;
 using WixToolset.BootstrapperApplicationApi;
+using LogLevel = CommonUtils.OsDebugLog.LogLevel;
 
 namespace BRIVIRIO.Core.BurnVariables
 {

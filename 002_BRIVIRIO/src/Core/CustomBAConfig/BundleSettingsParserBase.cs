@@ -1,7 +1,6 @@
 using CommonUtils.OsDebugLog;
 using CommonUtils.OsFiles.XmlDocumentWrapper;
 using BRIVIRIO.Core.CustomBAConfig.Data;
-using BRIVIRIO.Core.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Xml;

@@ -1,10 +1,11 @@
 using System;
 using WixToolset.BootstrapperApplicationApi;
+using LogLevel = CommonUtils.OsDebugLog.LogLevel;
 using CommonUtils.OsDebugLog;
+using OsDebugLog = CommonUtils.OsDebugLog;
 using CommonUtils.OsSystem.MutexWrapper;
 using BRIVIRIO.MVVM.Model.Data;
 using BRIVIRIO.Core.Context;
-using BRIVIRIO.Core.Model;
 using BRIVIRIO.Core.ReturnCodes;
 
 namespace BRIVIRIO.Core.InstallStages
@@ -104,8 +105,9 @@ namespace BRIVIRIO.Core.InstallStages
                 // offer the reboot choice that the wait below depends on.
                 _installerModel.State = InstallerState.Finalize;
 
-                // Without a UI there is no one to ask, so close the installer right away.
-                if (_installerModel.Display == Display.None)
+                // Without a UI, or in a passive run that has no finish page, there is no one to ask,
+                // so close the installer right away.
+                if (_installerModel.Display == Display.None || _installerModel.Display == Display.Passive)
                 {
                     _baInteractionService.CloseInstaller();
                 }

@@ -1,11 +1,9 @@
 using BRIVIRIO.Core.Context;
 using BRIVIRIO.MVVM.Model.Data;
-using BRIVIRIO.MVVM.Resources;
-using BRIVIRIO.Services.Interfaces;
-using BRIVIRIO.Win32.API.Structures;
 
 using CommonUtils.OsDebugLog;
 using WixToolset.BootstrapperApplicationApi;
+using LogLevel = CommonUtils.OsDebugLog.LogLevel;
 
 namespace BRIVIRIO.Core.InstallStages
 {

@@ -1,17 +1,10 @@
 using System.IO;
 
 using BRIVIRIO.Common.Config.Data;
-using BRIVIRIO.Common.Control;
-using BRIVIRIO.Common.Control.Data;
 using BRIVIRIO.Core.Context;
 using BRIVIRIO.Core.ReturnCodes;
 using BRIVIRIO.MVVM.Model;
 using BRIVIRIO.MVVM.Model.Data;
-using BRIVIRIO.MVVM.WindowComponent.View.Pages;
-using BRIVIRIO.MVVM.WindowComponent.View.Windows;
-using BRIVIRIO.Services.Data;
-using BRIVIRIO.Services.Data.Composite;
-using BRIVIRIO.Services.Interfaces;
 using Microsoft.Win32;
 using CommonUtils.OsDebugLog;
 

@@ -1,5 +1,4 @@
 using CommonUtils.OsDebugLog;
-using CommonUtils.Versioning;
 using BRIVIRIO.Core.BootstrapperApplication;
 using BRIVIRIO.Core.BurnVariables;
 using BRIVIRIO.Core.CommandLine;
@@ -9,6 +8,7 @@ using BRIVIRIO.MVVM.Model;
 using BRIVIRIO.MVVM.Model.Data;
 using System;
 using WixToolset.BootstrapperApplicationApi;
+using LogLevel = CommonUtils.OsDebugLog.LogLevel;
 
 namespace BRIVIRIO.Core.InstallStages
 {

@@ -1,5 +1,4 @@
 using BRIVIRIO.Core.Context;
-using BRIVIRIO.Common.UiText;
 using BRIVIRIO.MVVM.Model.Data;
 using WixToolset.BootstrapperApplicationApi;
 

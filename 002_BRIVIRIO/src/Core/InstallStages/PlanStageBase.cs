@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IO = System.IO;
 using WixToolset.BootstrapperApplicationApi;
+using LogLevel = CommonUtils.OsDebugLog.LogLevel;
 
 namespace BRIVIRIO.Core.InstallStages
 {
@@ -70,7 +71,7 @@ namespace BRIVIRIO.Core.InstallStages
                 // return code is set to BAError only if no earlier error code has been recorded.
                 if (e.Status != 0)
                 {
-                    if (_installerModel.ReturnCode == BAReturnCode.Zero)
+                    if (_installerModel.ReturnCode == BAReturnCode.Success)
                     {
                         _installerModel.ReturnCode = BAReturnCode.BAError;
                     }
@@ -497,6 +498,10 @@ namespace BRIVIRIO.Core.InstallStages
             if (package.CleanInstall)
             {
                 args += " -ci";
+            }
+            if (_coreBACommand.IgnoreReboot)
+            {
+                args += " -ignorereboot";
             }
             // All three command lines share the same base and differ only in the trailing -i, -r
             // or -u switch.

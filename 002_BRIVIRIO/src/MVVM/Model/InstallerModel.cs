@@ -19,7 +19,7 @@ using CommonUtils.OsExecute;
 using CommonUtils.OsFiles;
 using CommonUtils.OsSystem.ResetEventWrapper;
 using CommonUtils.Wpf;
-using CommonUtils.CommandLine.ParsedArgsData;
+using LogLevel = CommonUtils.OsDebugLog.LogLevel;
 
 namespace BRIVIRIO.MVVM.Model
 {

@@ -24,8 +24,8 @@ namespace BRIVIRIO.MVVM.View
 
         private void LogFolderLink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            // Passes the hyperlink's NavigateUri as text to the view model.
-            FinishViewModel.OpenLogFolder(e.Uri.ToString());
+            // Passes the hyperlink's NavigateUri as a local file path to the view model.
+            FinishViewModel.OpenLogFolder(e.Uri.LocalPath);
         }
     }
 }

@@ -1,8 +1,6 @@
 #if !NUNIT
 using MaterialDesignThemes.Wpf;
 using CommonUtils.Testing;
-using BRIVIRIO.Common;
-using BRIVIRIO.MVVM.Model;
 using BRIVIRIO.MVVM.Model.Data;
 using BRIVIRIO.MVVM.ViewModel;
 using BRIVIRIO.MVVM.ViewModel.Components;
@@ -105,15 +103,17 @@ namespace BRIVIRIO.MVVM.View
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            _hwndSource?.RemoveHook(InstallerWindow_WndProc);
-            SourceInitialized -= InstallerWindow_SourceInitialized;
-            ContentRendered -= InstallerWindow_ContentRendered;
-            PreviewKeyDown -= InstallerWindow_PreviewKeyDown;
-            PreviewGotKeyboardFocus -= InstallerWindow_PreviewGotKeyboardFocus;
-
             if (InstallWindowViewModel.InstallerModel.State == InstallerState.Applying)
             {
                 e.Cancel = true;
+            }
+            else
+            {
+                _hwndSource?.RemoveHook(InstallerWindow_WndProc);
+                SourceInitialized -= InstallerWindow_SourceInitialized;
+                ContentRendered -= InstallerWindow_ContentRendered;
+                PreviewKeyDown -= InstallerWindow_PreviewKeyDown;
+                PreviewGotKeyboardFocus -= InstallerWindow_PreviewGotKeyboardFocus;
             }
 
             InstallWindowViewModel.CloseWindow();

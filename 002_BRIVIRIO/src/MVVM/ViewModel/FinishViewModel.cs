@@ -142,7 +142,7 @@ public class FinishViewModel : ViewModelBase, IFinishViewModel {
       base.OnPropogatedPropertyChangedEvent(sender, e);
       String propertyName = sender!.GetType().Name + "." + e.PropertyName;
       if ((propertyName == InstallWindowViewModel.GetType().Name + "."
-           + InstallWindowViewModel.InstallerModel.GetType().Name + "." + nameof(InstallerModel.State)) &&
+           + InstallWindowViewModel.InstallerModel.GetType().Name + "." + nameof(Model.IInstallerModel.State)) &&
           InstallWindowViewModel.InstallerModel.State == InstallerState.Finalize) {
          UpdateFinishText();
       }

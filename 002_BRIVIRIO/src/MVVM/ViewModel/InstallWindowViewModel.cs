@@ -15,6 +15,7 @@ using BRIVIRIO.MVVM.Model.Data;
 using BRIVIRIO.MVVM.View;
 using BRIVIRIO.MVVM.ViewModel.Commands;
 using BRIVIRIO.MVVM.ViewModel.Components;
+using LogLevel = CommonUtils.OsDebugLog.LogLevel;
 
 namespace BRIVIRIO.MVVM.ViewModel
 {

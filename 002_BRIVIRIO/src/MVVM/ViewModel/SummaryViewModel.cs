@@ -227,10 +227,13 @@ namespace BRIVIRIO.MVVM.ViewModel
                 case InstallerState.Planning:
                     LoadingIconVisibility = Visibility.Visible;
                     PackagesSummaryVisibility = Visibility.Collapsed;
+                    // Next would start apply before the plan is complete.
+                    InstallWindowViewModel.DisableNextButton();
                     break;
 
                 case InstallerState.Summary:
                     LoadingIconVisibility = Visibility.Collapsed;
+                    InstallWindowViewModel.EnableNextButton();
                     // The outer summary is made visible before the panel check, including when the
                     // check then switches straight to progress.
                     PackagesSummaryVisibility = Visibility.Visible;
