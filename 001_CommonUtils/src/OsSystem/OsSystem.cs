@@ -26,24 +26,14 @@ namespace CommonUtils.OsSystem
         private static extern int RtlGetVersion(ref OSVERSIONINFOEX versionInfo);
 
         /// <summary>
-        /// Asks ntdll's RtlGetVersion, which no compatibility shim changes; where ntdll is missing
-        /// (not Windows) the runtime's Environment.OSVersion is returned.
+        /// Asks ntdll's RtlGetVersion, which no compatibility shim changes (Environment.OSVersion
+        /// reports 6.2 to an application without a manifest).
         /// </summary>
         public virtual Version GetOSVersion()
         {
-            try
-            {
-                var versionInfo = new OSVERSIONINFOEX { dwOSVersionInfoSize = Marshal.SizeOf(typeof(OSVERSIONINFOEX)) };
-                if (RtlGetVersion(ref versionInfo) == 0)
-                {
-                    return new Version(versionInfo.dwMajorVersion, versionInfo.dwMinorVersion, versionInfo.dwBuildNumber);
-                }
-            }
-            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException)
-            {
-            }
-
-            return Environment.OSVersion.Version;
+            var versionInfo = new OSVERSIONINFOEX { dwOSVersionInfoSize = Marshal.SizeOf(typeof(OSVERSIONINFOEX)) };
+            RtlGetVersion(ref versionInfo);
+            return new Version(versionInfo.dwMajorVersion, versionInfo.dwMinorVersion, versionInfo.dwBuildNumber);
         }
     }
 }
