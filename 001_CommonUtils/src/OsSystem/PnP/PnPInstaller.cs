@@ -75,9 +75,11 @@ namespace CommonUtils.OsSystem.PnP
                     return PnPInstallerReturnCodes.Failed;
                 }
 
-                var related = GetPublishedDrivers(output).Where(driver => infs.Any(inf =>
-                    string.Equals(driver.OriginalName, Path.GetFileName(inf), StringComparison.OrdinalIgnoreCase) &&
-                    string.Equals(driver.ClassGuid, InfFile.GetVersionValue(inf, InfFile.CLASS_GUID_KEY), StringComparison.OrdinalIgnoreCase)));
+                // Each INF is read once, not once for every published driver.
+                var infKeys = infs.Select(inf => new { Name = Path.GetFileName(inf), ClassGuid = InfFile.GetVersionValue(inf, InfFile.CLASS_GUID_KEY) }).ToList();
+                var related = GetPublishedDrivers(output).Where(driver => infKeys.Any(key =>
+                    string.Equals(driver.OriginalName, key.Name, StringComparison.OrdinalIgnoreCase) &&
+                    string.Equals(driver.ClassGuid, key.ClassGuid, StringComparison.OrdinalIgnoreCase)));
                 return RunAll(related.Select(driver => driver.PublishedName), DeletePublishedInf);
             });
         }
