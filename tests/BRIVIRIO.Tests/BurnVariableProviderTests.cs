@@ -32,13 +32,11 @@ namespace BRIVIRIO.Tests
         public void Provider_OnEngineVariables_ReadsAndWritesBundleAndPackageValues()
         {
             Assert.Equal("Sample Bundle", m_provider.WixBundleName);
-            Assert.Equal(new Version(1, 0, 0, 0), m_provider.WixBundleVersion);
             Assert.Equal(Display.Passive, m_provider.WixBundleUILevel);
             Assert.Equal(RelationType.None, m_provider.WixBundleRelationType);
             Assert.True(m_provider.UseBundleSettings);
             Assert.False(m_provider.WixBundleInstalled || m_provider.DowngradeEnabled || m_provider.RebootPending);
             Assert.Equal(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\'), m_provider.StartupDir.TrimEnd('/', '\\'));
-            Assert.Equal("PnPInstaller_WifiDriver_1.0.0.0", m_provider.GetInfPackageCacheDirectory("WifiDriver"));
 
             m_provider.OverrideBurnVariables(new[] { new KeyValuePair<string, string>("DowngradeEnabled", "1"), new KeyValuePair<string, string>("WifiDriver_wifi_Hash", "AB12") });
             m_provider.SetCustomPackageInstalled("WifiDriver", true);

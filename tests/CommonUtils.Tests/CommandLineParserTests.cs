@@ -23,7 +23,7 @@ namespace CommonUtils.Tests
         {
             var parser = NewParser();
 
-            Assert.Equal(CommandLineParserReturnCode.PARSER_NO_ERROR, parser.Parse(new[] { "--BDIA", "-x", "/BundleDir", "/tmp/a b", "-ignorereboot" }));
+            Assert.Equal(CommandLineParserReturnCode.PARSER_NO_ERROR, parser.Parse(new[] { "-BDIA", "-x", "/BundleDir", "/tmp/a b", "-ignorereboot" }));
 
             Assert.Equal("/tmp/a b", parser.GetValue("dir"));
             Assert.Equal("-x", parser.GetValue("dia"));

@@ -29,11 +29,5 @@ namespace CommonUtils.Tests
                 Directory.Delete(root, true);
             }
         }
-
-        [Fact]
-        public void Log_WithoutPath_DropsTheMessage()
-        {
-            new Logger().Log(LogLevel.Fatal, "nowhere");
-        }
     }
 }

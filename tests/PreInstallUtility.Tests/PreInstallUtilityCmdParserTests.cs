@@ -15,7 +15,7 @@ namespace PreInstallUtility.Tests
         public void Parse_ReadsValuesAndSplitsQuotedLists()
         {
             var data = new PreInstallUtilityCmdParser(new CommandLineParser())
-                .Parse(s_required.Concat(new[] { "-ei", "'a.inf','sub\\b.inf'", "--extrafiles", "'setup.xml'" }).ToArray());
+                .Parse(s_required.Concat(new[] { "-ei", "'a.inf','sub\\b.inf'", "-ef", "'setup.xml'" }).ToArray());
 
             Assert.Equal("/b", data.BundleDir);
             Assert.Equal("/c", data.BundleCacheDir);

@@ -179,20 +179,12 @@ namespace CommonUtils.OsCommandLine
 
         private Parameter FindByAlias(string arg)
         {
-            string name;
-            if (arg.StartsWith("--", StringComparison.Ordinal))
-            {
-                name = arg.Substring(2);
-            }
-            else if (arg.StartsWith("-", StringComparison.Ordinal) || arg.StartsWith("/", StringComparison.Ordinal))
-            {
-                name = arg.Substring(1);
-            }
-            else
+            if (!arg.StartsWith("-", StringComparison.Ordinal) && !arg.StartsWith("/", StringComparison.Ordinal))
             {
                 return null;
             }
 
+            var name = arg.Substring(1);
             return m_parameters.FirstOrDefault(x => x.Aliases.Contains(name, StringComparer.OrdinalIgnoreCase));
         }
     }
