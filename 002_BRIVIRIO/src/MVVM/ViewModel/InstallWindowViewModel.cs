@@ -93,7 +93,17 @@ namespace BRIVIRIO.MVVM.ViewModel
             if (InstallerModel.State == InstallerState.Applying)
                 OnCancelClicked();
             else
+            {
+                // A pending restart question is answered "no restart", as the Finish popup's "No"
+                // does, so the wait in ApplyComplete is released.
+                if (_installerModel.RebootRequired)
+                {
+                    _installerModel.RebootAccepted = false;
+                    _installerModel.RebootInteractionResetEvent.Set();
+                }
+
                 _installerModel.CloseInstaller();
+            }
         }
 
         #endregion // CloseWindow
