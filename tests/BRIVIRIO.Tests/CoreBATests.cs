@@ -6,10 +6,17 @@ using BRIVIRIO.Core.CommandLine;
 using BRIVIRIO.Core.Context;
 using BRIVIRIO.Core.CustomBAConfig;
 using BRIVIRIO.Core.CustomBAConfig.Data;
+using BRIVIRIO.Core.InstallStages;
 using BRIVIRIO.Core.Localization;
+using BRIVIRIO.Core.ReturnCodes;
+using BRIVIRIO.MVVM.Model;
+using BRIVIRIO.MVVM.Model.Context;
+using BRIVIRIO.MVVM.Model.Data;
+using BRIVIRIO.MVVM.ViewModel;
 using CommonUtils.OsCommandLine;
 using CommonUtils.OsFiles;
 using CommonUtils.OsFiles.XmlDocumentWrapper;
+using CommonUtils.OsSystem.ResetEventWrapper;
 using System;
 using System.IO;
 using System.Linq;
@@ -39,15 +46,36 @@ namespace BRIVIRIO.Tests
                     BundleSettingsParser = new BundleSettingsParser(xmlDocumentWrapperProvider),
                     LocalizationParser = new LocalizationParser(xmlDocumentWrapperProvider, Command.BootstrapperWorkingFolder),
                     BurnVariableProvider = new BurnVariableProvider(new BurnVariableProviderContext { Engine = engine, FileSystem = new FileSystem(new DirectoryInfoWrapper()), BootstrapperCommand = Command }),
-                    CoreBACommand = new CoreBACommand(new CommandLineParser())
+                    CoreBACommand = new CoreBACommand(new CommandLineParser()),
+                    BAManualResetEventWrapper = BAClosed
                 });
                 _bundleSettingsSchemaFilePath = Path.Combine(Command.BootstrapperWorkingFolder, "Core", "CustomBAConfig", "Data", "Schema", "BundleSettingsSchema.xsd");
             }
+
+            public ManualResetEventWrapper BAClosed { get; } = new ManualResetEventWrapper(false);
 
             public InstallDataContext ParseData(params string[] args)
             {
                 _coreBACommand.ParseCommandLine(args);
                 return ParseInstallDataConfigurationFiles();
+            }
+
+            // The model and the apply stage as Run joins them, with CoreBA as their interaction
+            // service; the bundle data is left out, as it holds WPF values that Mono cannot load.
+            public (IInstallerModel, ApplyStage) JoinApplyStage()
+            {
+                var model = new InstallerModel(new InstallerModelContext { InstallDataContext = new InstallDataContext(), InteractionService = this, Engine = Engine, BootstrapperCommand = Command, BurnVariableProvider = _burnVariableProvider });
+                return (model, new ApplyStage(new InstallStageContext { InteractionService = this, Engine = Engine, InstallerModel = model, BurnVariableProvider = _burnVariableProvider, BootstrapperCommand = Command }));
+            }
+        }
+
+        // The window's view model; its Init builds WPF values that Mono cannot load, so the model
+        // is handed in directly.
+        private class TestInstallWindowViewModel : InstallWindowViewModel
+        {
+            public TestInstallWindowViewModel(IInstallerModel installerModel)
+            {
+                _installerModel = installerModel;
             }
         }
 
@@ -80,6 +108,26 @@ namespace BRIVIRIO.Tests
             Assert.Equal("Sample Bundle", data.LocalizationProvider.GetString("IDS_Bundle_Title"));
             Assert.Equal("Cancel", data.LocalizationProvider.GetString("IDS_BootStrapper_Cancel"));
             Assert.True(File.Exists(data.LocalizationProvider.LicenseFilePath));
+        }
+
+        [Fact]
+        public void ApplyComplete_RestartPending_ClosingTheWindow_ReleasesTheWaitWithoutRestart()
+        {
+            TestCoreBA ba = Create(ManagedBootstrapperApplication.BootstrapperApplicationDataFileName);
+            (IInstallerModel model, ApplyStage applyStage) = ba.JoinApplyStage();
+            model.RebootRequired = true;
+            var args = new ApplyCompleteEventArgs();
+
+            Task apply = Task.Run(() => applyStage.ApplyComplete(null, args));
+            Assert.False(apply.Wait(300));
+            Assert.Equal(InstallerState.Finalize, model.State);
+
+            new TestInstallWindowViewModel(model).CloseWindow();
+
+            Assert.True(apply.Wait(5000));
+            Assert.NotEqual(BOOTSTRAPPER_APPLYCOMPLETE_ACTION.Restart, args.Action);
+            Assert.Equal(BAReturnCode.RebootRequired, model.ReturnCode);
+            Assert.True(Task.Run(ba.BAClosed.WaitOne).Wait(5000));
         }
 
         [Fact]
