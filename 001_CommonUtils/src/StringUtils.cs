@@ -6,8 +6,8 @@ namespace CommonUtils
     {
         public static string WildCardToRegex(string str)
         {
-            // Escape first so other regex characters match literally; "a?" becomes "a.?".
-            return Regex.Escape(str).Replace("\\?", ".?").Replace("\\*", ".*");
+            // Escape first so other regex characters match literally; "a?" becomes "a.".
+            return Regex.Escape(str).Replace("\\?", ".").Replace("\\*", ".*");
         }
     }
 }

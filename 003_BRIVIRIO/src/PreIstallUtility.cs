@@ -49,7 +49,7 @@ namespace BRIVIRIO
         /// <summary>
         /// Registry path to uninstall registry keys in 32-bit machines.
         /// </summary>
-        internal const string REG_UNINSTALL_X86 = "WOW6432Node" + @"\" + "SOFTWARE" + @"\" + "Microsoft" + @"\" + "Windows" + @"\" + "CurrentVersion" + @"\" + "Uninstall";
+        internal const string REG_UNINSTALL_X86 = "SOFTWARE" + @"\" + "WOW6432Node" + @"\" + "Microsoft" + @"\" + "Windows" + @"\" + "CurrentVersion" + @"\" + "Uninstall";
 
         /// <summary>
         /// Registry path to uninstall registry keys in 64-bit machines.
@@ -158,6 +158,7 @@ namespace BRIVIRIO
                 SetBundleRegistryHive();
             }
 
+            returnCode = PreInstallUtilityReturnCodes.Success;
             return returnCode;
         }
 
@@ -220,11 +221,11 @@ namespace BRIVIRIO
         /// <param name="bundleRegKeyWrapper"></param>
         private void SetDisplayInAppsOption(IRegistryKeyWrapper bundleRegKeyWrapper)
         {
-            // All three DWORDs always get the same value. NotModifiable writes 0 to each of them,
-            // and every other option reaching here writes 1 to each.
-            var canRemove = (m_preInstallUtilityCommandData.DisplayInAppsOption == DisplayInAppsOptions.NotModifiable) ? 0 : 1;
+            // NoRemove and NoModify are always 1. NotModifiable keeps the entry listed
+            // (SystemComponent 0), and every other option reaching here hides it as well.
+            var canRemove = 1;
             var canModify = canRemove;
-            var isHidden = canRemove;
+            var isHidden = (m_preInstallUtilityCommandData.DisplayInAppsOption == DisplayInAppsOptions.NotModifiable) ? 0 : 1;
 
             // Values are written as DWORD, so existing values of another kind are replaced with
             // DWORD data.

@@ -5,6 +5,9 @@ using CommonUtils.OsDebugLog;
 using CommonUtils.OsFiles;
 using Xunit;
 
+// The tests point the shared Logger at their own temp folders.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace PreInstallUtility.Tests
 {
     public class PreInstallUtilityAppTests

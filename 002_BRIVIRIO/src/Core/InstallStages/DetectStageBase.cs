@@ -493,9 +493,7 @@ namespace BRIVIRIO.Core.InstallStages
                     // it gets upgraded.
                     if (_appInstallerWrapper.IsAppInstalled(package.Name, package.PerMachine))
                     {
-                        // The installed version is read with false for the second argument, even
-                        // when the presence check used the package's PerMachine value.
-                        if (_appInstallerWrapper.GetAppVersion(package.Name, false) < package.Version)
+                        if (_appInstallerWrapper.GetAppVersion(package.Name, package.PerMachine) < package.Version)
                         {
                             isInstalled = false;
                         }

@@ -308,9 +308,10 @@ namespace BRIVIRIO.MVVM.Model
                     Environment.SpecialFolder.Windows);
 
                 string command = Path.Combine(windowsDir, "explorer.exe");
-                string arguments = "/select," + filePath;
+                string arguments = "/select,\"" + filePath + "\"";
 
                 _osExecute.Run(command, arguments, out Process process, false);
+                process?.Dispose();
             }
             catch (Exception e)
             {

@@ -10,11 +10,7 @@ namespace BRIVIRIO.MVVM.View
     [ExcludeFromCodeCoverage]
     public partial class FinishView : AccessibleView
     {
-        /// <summary>
-        /// Casts to the concrete FinishViewModel, so another IFinishViewModel implementation yields
-        /// null here.
-        /// </summary>
-        protected IFinishViewModel FinishViewModel => DataContext as FinishViewModel;
+        protected IFinishViewModel FinishViewModel => DataContext as IFinishViewModel;
 
         public FinishView(IFinishViewModel finishViewModel)
         {

@@ -6,7 +6,7 @@ namespace BRIVIRIO.MVVM.View;
 public partial class LicenseView : AccessibleView {
    protected BRIVIRIO.MVVM.ViewModel.ILicenseViewModel? LicenseViewModel {
       get {
-         return DataContext as BRIVIRIO.MVVM.ViewModel.LicenseViewModel;
+         return DataContext as BRIVIRIO.MVVM.ViewModel.ILicenseViewModel;
       }
    }
 

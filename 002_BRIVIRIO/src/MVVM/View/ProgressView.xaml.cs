@@ -6,7 +6,7 @@ namespace BRIVIRIO.MVVM.View;
 public partial class ProgressView : AccessibleView {
    protected BRIVIRIO.MVVM.ViewModel.IProgressViewModel? ProgressViewModel {
       get {
-         return DataContext as BRIVIRIO.MVVM.ViewModel.ProgressViewModel;
+         return DataContext as BRIVIRIO.MVVM.ViewModel.IProgressViewModel;
       }
    }
 

@@ -10,7 +10,7 @@ namespace BRIVIRIO.MVVM.View;
 public partial class SummaryView : AccessibleView {
    protected BRIVIRIO.MVVM.ViewModel.ISummaryViewModel? SummaryViewModel {
       get {
-         return DataContext as BRIVIRIO.MVVM.ViewModel.SummaryViewModel;
+         return DataContext as BRIVIRIO.MVVM.ViewModel.ISummaryViewModel;
       }
    }
 

@@ -6,7 +6,7 @@ namespace BRIVIRIO.MVVM.View;
 public partial class WelcomeView : AccessibleView {
    protected BRIVIRIO.MVVM.ViewModel.IWelcomeViewModel? WelcomeViewModel {
       get {
-         return DataContext as BRIVIRIO.MVVM.ViewModel.WelcomeViewModel;
+         return DataContext as BRIVIRIO.MVVM.ViewModel.IWelcomeViewModel;
       }
    }
 

@@ -211,7 +211,7 @@ public class FinishViewModel : ViewModelBase, IFinishViewModel {
    /// detailed failure text.
    /// </summary>
    void SetFailureStateText() {
-      PackIconKind = PackIconKind.RestartAlert;
+      PackIconKind = PackIconKind.WarningOutline;
       PackIconForeground = FAILURE_COLOR;
       FinishText = LocalizationProvider.GetString("IDS_BootStrapper_FinalizeErrorContext");
       switch (InstallWindowViewModel.InstallerModel.LaunchAction) {

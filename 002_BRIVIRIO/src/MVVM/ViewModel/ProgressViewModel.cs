@@ -169,8 +169,8 @@ namespace BRIVIRIO.MVVM.ViewModel
                         {
                             new Tuple<string, string>(PRODUCT_NAME, currentPackage.DisplayName)
                         };
-                        // Any package action state outside these four throws here. The summary
-                        // page instead skips such packages silently.
+                        // Any other package action state clears the verb, as the summary page
+                        // skips such packages silently.
                         switch (currentPackage.ActionState)
                         {
                             case WixToolset.BootstrapperApplicationApi.ActionState.Install:
@@ -190,7 +190,8 @@ namespace BRIVIRIO.MVVM.ViewModel
                                 break;
 
                             default:
-                                throw new ArgumentException(string.Format("Unknown package action state: {0}", currentPackage.ActionState));
+                                ProgressActionText = string.Empty;
+                                break;
                         }
                     }
                     else

@@ -17,7 +17,11 @@ namespace BRIVIRIO.MVVM.ViewModel.Commands
 
         #region ICommand
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
 
         public abstract bool CanExecute(object parameter);
 
