@@ -625,8 +625,8 @@ namespace BRIVIRIO.Core.InstallStages
         /// <summary>
         /// Tests whether the machine-wide MSI execute mutex can be taken within
         /// MSI_EXECUTE_MUTEX_TIMEOUT. Returns true only when WaitOne reported acquisition; an
-        /// exception from the wait is logged and yields false. An acquired mutex is released and
-        /// the wrapper disposed before returning, so the result reflects only that the mutex was free
+        /// exception from the wait is logged and yields false. The mutex is released and its
+        /// wrapper disposed before returning, so the result reflects only that the mutex was free
         /// at that moment, not that this process still holds it.
         /// </summary>
         private bool WaitForMsiExecuteMutex()
@@ -644,11 +644,9 @@ namespace BRIVIRIO.Core.InstallStages
                 {
                     OsDebugLog.Logger.Instance.Log(LogLevel.Error, "Failed to acquire mutex for MSIExecute: " + ex.Message);
                 }
-                // Only a mutex this wait acquired is released; releasing an unowned one throws.
-                if (wasAcquired)
-                {
-                    Mutex.ReleaseMutex();
-                }
+                // Runs whether or not the wait succeeded or threw, so it is reached even when the
+                // mutex was never acquired.
+                Mutex.ReleaseMutex();
                 return wasAcquired;
             }
         }
