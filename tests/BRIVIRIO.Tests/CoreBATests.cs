@@ -20,9 +20,13 @@ using CommonUtils.OsSystem.ResetEventWrapper;
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using WixToolset.BootstrapperApplicationApi;
 using Xunit;
+
+// Mono's configuration system is not safe when two test classes first load schema-checked XML at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BRIVIRIO.Tests
 {
@@ -119,8 +123,8 @@ namespace BRIVIRIO.Tests
             var args = new ApplyCompleteEventArgs();
 
             Task apply = Task.Run(() => applyStage.ApplyComplete(null, args));
+            Assert.True(SpinWait.SpinUntil(() => model.State == InstallerState.Finalize, 5000));
             Assert.False(apply.Wait(300));
-            Assert.Equal(InstallerState.Finalize, model.State);
 
             new TestInstallWindowViewModel(model).CloseWindow();
 

@@ -7,6 +7,9 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
+// Mono's configuration system is not safe when two test classes first load schema-checked XML at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace CommonUtils.Tests
 {
     public class BundleDefinitionParserTests : IDisposable
