@@ -223,14 +223,14 @@ namespace BRIVIRIO
         {
             // NoRemove and NoModify are always 1. NotModifiable keeps the entry listed
             // (SystemComponent 0), and every other option reaching here hides it as well.
-            var canRemove = 1;
-            var canModify = canRemove;
+            var noRemove = 1;
+            var noModify = noRemove;
             var isHidden = (m_preInstallUtilityCommandData.DisplayInAppsOption == DisplayInAppsOptions.NotModifiable) ? 0 : 1;
 
             // Values are written as DWORD, so existing values of another kind are replaced with
             // DWORD data.
-            bundleRegKeyWrapper.SetValue(REG_VALUE_NO_REMOVE, canRemove, RegistryValueKind.DWord);
-            bundleRegKeyWrapper.SetValue(REG_VALUE_NO_MODIFY, canModify, RegistryValueKind.DWord);
+            bundleRegKeyWrapper.SetValue(REG_VALUE_NO_REMOVE, noRemove, RegistryValueKind.DWord);
+            bundleRegKeyWrapper.SetValue(REG_VALUE_NO_MODIFY, noModify, RegistryValueKind.DWord);
             bundleRegKeyWrapper.SetValue(REG_VALUE_SYSTEM_COMPONENT, isHidden, RegistryValueKind.DWord);
         }
     }
