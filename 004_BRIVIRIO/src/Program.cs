@@ -198,7 +198,6 @@ internal class Program
             returnCode = PnPInstallerReturnCodes.Failed;
         }
 
-        var asInt = (int)returnCode;
-        return asInt;
+        return (int)returnCode;
     }
 }
