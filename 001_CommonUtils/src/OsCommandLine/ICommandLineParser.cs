@@ -16,7 +16,7 @@ namespace CommonUtils.OsCommandLine
         CommandLineParserReturnCode AddValue(string id, string aliases, string description);
 
         /// <summary>
-        /// Options start with '-', '--' or '/' and match an alias whole, in any letter case. An
+        /// Options start with '-' or '/' and match an alias whole, in any letter case. An
         /// unknown argument or a value option without its value gives a non-success code, yet the
         /// known options are still filled; with ignoreUnknownArguments, unknown arguments are skipped.
         /// </summary>
