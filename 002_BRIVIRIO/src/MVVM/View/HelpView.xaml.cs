@@ -9,9 +9,9 @@ namespace BRIVIRIO.MVVM.View
     public partial class HelpView : AccessibleView
     {
         /// <summary>
-        /// Exposes the help screen's view model despite the property name.
+        /// Exposes the help screen's view model.
         /// </summary>
-        protected IHelpViewModel FinishViewModel => DataContext as IHelpViewModel;
+        protected IHelpViewModel HelpViewModel => DataContext as IHelpViewModel;
 
         public HelpView(IHelpViewModel helpViewModel)
         {
