@@ -47,9 +47,7 @@ namespace BRIVIRIO.MVVM.ViewModel.Components
         {
             // Initialize properties to defaults
             _isOpen = false;
-            // The numeric cast ties the default icon to the enum numbering of the referenced
-            // MaterialDesignThemes package. If that numbering changes, the icon changes.
-            _icon = (PackIconKind)190;
+            _icon = PackIconKind.WarningOutline;
             _message = string.Empty;
             // All three panels start collapsed. An opened dialog shows none of them until a caller
             // makes one visible.
