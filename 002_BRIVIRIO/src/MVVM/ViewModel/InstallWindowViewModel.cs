@@ -837,8 +837,7 @@ namespace BRIVIRIO.MVVM.ViewModel
             // WindowTabs[TabControlSelectedIndex] refers to the target tab.
             WindowTabs[TabControlSelectedIndex].IsEnabled = false;
 
-            int index = tabTuple.Item1;
-            TabControlSelectedIndex = index;
+            TabControlSelectedIndex = tabTuple.Item1;
 
             WindowTabs[TabControlSelectedIndex].IsEnabled = true;
 
