@@ -1,7 +1,7 @@
 // Stand-in for the MaterialDesignThemes icon kinds: the names the bootstrapper uses.
 namespace MaterialDesignThemes.Wpf;
 
-/// <summary>Icon names. 190 is the popup's default icon (a warning).</summary>
+/// <summary>Icon names.</summary>
 public enum PackIconKind
 {
     AllInclusive = 1,
@@ -13,5 +13,5 @@ public enum PackIconKind
     PackageVariantClosed,
     Panel,
     RestartAlert,
-    WarningOutline = 190
+    WarningOutline
 }
