@@ -960,7 +960,7 @@ public class CoreBA : WixToolset.BootstrapperApplicationApi.BootstrapperApplicat
             if (!IsNetFramework48OrHigherInstalled())
             {
                 Logger.Instance.Log(LogLevel.Error, ".NET Framework 4.8 is not installed; exiting with a non-zero code so the prerequisite bootstrapper application can install it.");
-                Environment.Exit(109);
+                Environment.Exit((int)BAReturnCode.NetFrameworkPrerequisiteMissing);
             }
 
             // Restricts DLL search to System32 for the rest of the process; any failure to do so
@@ -1099,7 +1099,7 @@ public class CoreBA : WixToolset.BootstrapperApplicationApi.BootstrapperApplicat
                 // Any failure in Run ends the engine with 1607. The inner catch swallows errors
                 // raised while logging or shutting down, because nothing remains to report them
                 // to.
-                ShutdownHandler(1607);
+                ShutdownHandler((int)BAReturnCode.BAError);
             }
             catch { }
         }
