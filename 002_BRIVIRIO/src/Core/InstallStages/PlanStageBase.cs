@@ -112,11 +112,11 @@ namespace BRIVIRIO.Core.InstallStages
                         // This is a second pass over all packages, so INF files from every INF
                         // extension package go to the pre-install package, not only from packages
                         // that come after it in the dictionary.
-                        foreach (KeyValuePair<string, Package> px in _installerModel.Bundle.Packages)
+                        foreach (KeyValuePair<string, Package> packageEntry in _installerModel.Bundle.Packages)
                         {
-                            if (px.Value is InfExtensionPackage)
+                            if (packageEntry.Value is InfExtensionPackage)
                             {
-                                foreach (string file in ((InfExtensionPackage)px.Value).InfFiles)
+                                foreach (string file in ((InfExtensionPackage)packageEntry.Value).InfFiles)
                                 {
                                     string filePath = IO::Path.Combine(sourcePath, file);
                                     // INF files missing from the startup directory are silently
@@ -169,18 +169,18 @@ namespace BRIVIRIO.Core.InstallStages
                         // packages keep the arguments they already had.
                         if (entry.Value.ActionState != ActionState.None)
                         {
-                            string args1 = _burnVariableProvider.GetCustomPackageInstallArguments(entry.Key);
-                            string args2 = _burnVariableProvider.GetCustomPackageRepairArguments(entry.Key);
-                            string args3 = _burnVariableProvider.GetCustomPackageUninstallArguments(entry.Key);
+                            string installArguments = _burnVariableProvider.GetCustomPackageInstallArguments(entry.Key);
+                            string repairArguments = _burnVariableProvider.GetCustomPackageRepairArguments(entry.Key);
+                            string uninstallArguments = _burnVariableProvider.GetCustomPackageUninstallArguments(entry.Key);
 
                             // Appends the log switch to arguments written earlier in the plan for
                             // this package; if no arguments were set before this point, the value
                             // starts with the log switch alone.
-                            _burnVariableProvider.SetCustomPackageInstallArguments(entry.Key, args1 + " -l \"" +
+                            _burnVariableProvider.SetCustomPackageInstallArguments(entry.Key, installArguments + " -l \"" +
                                 _engine.GetVariableString(entry.Value.LogPathVariable) + "\"");
-                            _burnVariableProvider.SetCustomPackageRepairArguments(entry.Key, args2 + " -l \"" +
+                            _burnVariableProvider.SetCustomPackageRepairArguments(entry.Key, repairArguments + " -l \"" +
                                 _engine.GetVariableString(entry.Value.LogPathVariable) + "\"");
-                            _burnVariableProvider.SetCustomPackageUninstallArguments(entry.Key, args3 + " -l \"" +
+                            _burnVariableProvider.SetCustomPackageUninstallArguments(entry.Key, uninstallArguments + " -l \"" +
                                 _engine.GetVariableString(entry.Value.LogPathVariable) + "\"");
                         }
                     }
