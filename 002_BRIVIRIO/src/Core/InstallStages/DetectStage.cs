@@ -62,15 +62,15 @@ namespace BRIVIRIO.Core.InstallStages
             if (_installerModel.LaunchAction != WixToolset.BootstrapperApplicationApi.LaunchAction.Uninstall)
             {
                 bool isBlockedExtension = false;
-                foreach (var packageId in _installerModel.Bundle.Packages)
+                foreach (var entry in _installerModel.Bundle.Packages)
                 {
                     // Only INF extension packages that belong to the selected installation mode
                     // are checked. Packages outside the mode are never installed, so they are
                     // ignored.
-                    if (packageId.Value is InfExtensionPackage &&
-                        (_installerModel.Bundle as IBundle).InstallationMode.Packages.ContainsKey(packageId.Key))
+                    if (entry.Value is InfExtensionPackage &&
+                        (_installerModel.Bundle as IBundle).InstallationMode.Packages.ContainsKey(entry.Key))
                     {
-                        foreach (var inf in (packageId.Value as InfExtensionPackage).InfFiles)
+                        foreach (var inf in (entry.Value as InfExtensionPackage).InfFiles)
                         {
                             // INF paths are resolved against the bootstrapper's startup directory.
                             // A file that is missing there is skipped silently rather than treated
