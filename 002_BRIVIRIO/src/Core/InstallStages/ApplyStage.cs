@@ -632,13 +632,13 @@ namespace BRIVIRIO.Core.InstallStages
         private bool WaitForMsiExecuteMutex()
         {
             bool wasAcquired = false;
-            using (var Mutex = _mutexWrapperProvider.GetMutexWrapper(initialOwner: false, name: MSI_EXECUTE_MUTEX_NAME))
+            using (var msiExecuteMutex = _mutexWrapperProvider.GetMutexWrapper(initialOwner: false, name: MSI_EXECUTE_MUTEX_NAME))
             {
                 try
                 {
                     // Blocks the calling event thread for up to 60000 ms (one minute) while
                     // another MSI holds the mutex; the engine is not answered during that wait.
-                    wasAcquired = Mutex.WaitOne(timeout: MSI_EXECUTE_MUTEX_TIMEOUT).Value;
+                    wasAcquired = msiExecuteMutex.WaitOne(timeout: MSI_EXECUTE_MUTEX_TIMEOUT).Value;
                 }
                 catch (Exception ex)
                 {
@@ -646,7 +646,7 @@ namespace BRIVIRIO.Core.InstallStages
                 }
                 // Runs whether or not the wait succeeded or threw, so it is reached even when the
                 // mutex was never acquired.
-                Mutex.ReleaseMutex();
+                msiExecuteMutex.ReleaseMutex();
                 return wasAcquired;
             }
         }
