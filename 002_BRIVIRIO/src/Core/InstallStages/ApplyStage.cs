@@ -340,10 +340,9 @@ namespace BRIVIRIO.Core.InstallStages
             // Burn only supports one MSI executing at any one time because the MSI's ui handler only supports being called by one MSI.
             // The bundle's embedded UI will prevent concurrent MSI executing, but against UI can also execute MSIs 
             // (WixInternalUIHadnler does) so we may need to check for MSIExecute.
-            Package package;
             // For the packages we care about only acquire the mutex.
             if (_installerModel.Bundle.Packages.ContainsKey(e.PackageId)
-                && (package = _installerModel.Bundle.Packages[e.PackageId]) is MsiPackage)
+                && _installerModel.Bundle.Packages[e.PackageId] is MsiPackage)
             {
                 // On failure the package is cancelled and the return code becomes BAError, even if
                 // the earlier cancel check already set e.Cancel.
