@@ -101,10 +101,10 @@ namespace BRIVIRIO.Core.BurnVariables
         Version GetInfVersion(string packageId, string infName);
 
         /// <summary>
-        /// MSIX lookups are keyed by both the package id and the MSIX id.
+        /// MSIX lookups are keyed by both the package id and the MSIX file name.
         /// </summary>
-        Version GetMsixVersion(string packageId, string msixId);
-        string GetMsixName(string packageId, string msixId);
+        Version GetMsixVersion(string packageId, string msixFileName);
+        string GetMsixName(string packageId, string msixFileName);
 
         /// <summary>
         /// Each pair gives a variable name and the value to write over it.
