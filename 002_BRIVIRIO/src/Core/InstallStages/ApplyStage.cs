@@ -340,10 +340,9 @@ namespace BRIVIRIO.Core.InstallStages
             // Burn only supports one MSI executing at any one time because the MSI's ui handler only supports being called by one MSI.
             // The bundle's embedded UI will prevent concurrent MSI executing, but against UI can also execute MSIs 
             // (WixInternalUIHadnler does) so we may need to check for MSIExecute.
-            Package package;
             // For the packages we care about only acquire the mutex.
             if (_installerModel.Bundle.Packages.ContainsKey(e.PackageId)
-                && (package = _installerModel.Bundle.Packages[e.PackageId]) is MsiPackage)
+                && _installerModel.Bundle.Packages[e.PackageId] is MsiPackage)
             {
                 // On failure the package is cancelled and the return code becomes BAError, even if
                 // the earlier cancel check already set e.Cancel.
@@ -632,13 +631,13 @@ namespace BRIVIRIO.Core.InstallStages
         private bool WaitForMsiExecuteMutex()
         {
             bool wasAcquired = false;
-            using (var Mutex = _mutexWrapperProvider.GetMutexWrapper(initialOwner: false, name: MSI_EXECUTE_MUTEX_NAME))
+            using (var msiExecuteMutex = _mutexWrapperProvider.GetMutexWrapper(initialOwner: false, name: MSI_EXECUTE_MUTEX_NAME))
             {
                 try
                 {
                     // Blocks the calling event thread for up to 60000 ms (one minute) while
                     // another MSI holds the mutex; the engine is not answered during that wait.
-                    wasAcquired = Mutex.WaitOne(timeout: MSI_EXECUTE_MUTEX_TIMEOUT).Value;
+                    wasAcquired = msiExecuteMutex.WaitOne(timeout: MSI_EXECUTE_MUTEX_TIMEOUT).Value;
                 }
                 catch (Exception ex)
                 {
@@ -646,7 +645,7 @@ namespace BRIVIRIO.Core.InstallStages
                 }
                 // Runs whether or not the wait succeeded or threw, so it is reached even when the
                 // mutex was never acquired.
-                Mutex.ReleaseMutex();
+                msiExecuteMutex.ReleaseMutex();
                 return wasAcquired;
             }
         }
