@@ -46,6 +46,7 @@ namespace CommonUtils.OsSystem.UWP
             try
             {
                 int exitCode = m_osExecute.Run("powershell.exe", $"-NoProfile -NonInteractive -ExecutionPolicy Bypass -Command \"{command}\"", out Process process, true);
+                process?.Dispose();
                 if (exitCode != 0 || !File.Exists(xmlPath))
                 {
                     m_logger.Log(LogLevel.Error, $"App package query for '{name}' (perMachine = {perMachine}) failed with exit code {exitCode}.");
